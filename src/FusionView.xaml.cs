@@ -1,0 +1,71 @@
+using FusionRegister4ACWithROI;
+using Novel3DModel;
+using NovelGeneralActivity;
+using NovelImageInterface.USPECT;
+using NovelImageObjectNS;
+using NovelProtocolInterface;
+using System;
+using System.Windows.Controls;
+
+namespace NovelQCSPECTContrastQuantitativeActivityNS
+{
+    /// <summary>
+    /// FusionView.xaml 的交互逻辑
+    /// </summary>
+    public partial class FusionView : UserControl
+    {
+        /// <summary>
+        /// The SPECT and CT volumes stay null until setDataSrc succeeds, and they are rebuilt on
+        /// every call.
+        /// </summary>
+        private Novel3DVolumeModel VolumeSPECT { get { return m_volSPECT; } }
+        private Novel3DVolumeModel VolumeCT { get { return m_volCT; } }
+
+        private Novel3DVolumeModel m_volSPECT = null;
+        private Novel3DVolumeModel m_volCT = null;
+
+        public FusionView()
+        {
+            InitializeComponent();
+
+            this.DataContext = this;
+            this.MinWidth = 512;
+            this.MinHeight = 768;
+        }
+
+        /// <summary>
+        /// Builds a CT volume and a SPECT volume and hands both to the fusion control. Any failure,
+        /// such as an empty detector list or an unparsable position string, is written to the
+        /// console only, and the view is left unchanged.
+        /// </summary>
+        public void setDataSrc(NovelInstance reconedSpect, NovelSeries seriesCT)
+        {
+            try
+            {
+                m_volCT = VolumeCreator.createCTVolume(seriesCT);
+
+                // The SPECT origin comes from the first detector item only, so the detector list
+                // must hold at least one item with three position values.
+                string[] tmpImagePositionSPECT = reconedSpect.nMDetectorModule.listDetectorInfoSQ[0].ImagePositionPatient;
+                double[] imagePositionSPECT = new double[] {
+                        Convert.ToDouble(tmpImagePositionSPECT[0]),
+                        Convert.ToDouble(tmpImagePositionSPECT[1]),
+                        Convert.ToDouble(tmpImagePositionSPECT[2]) };
+                // PixelSpacing is stored as row then column, so index 1 is the X spacing and index
+                // 0 is the Y spacing. Slice thickness supplies the Z spacing.
+                double[] spacingSPECT = new double[] {
+                        (double)reconedSpect.PixelSpacing[1],
+                        (double)reconedSpect.PixelSpacing[0],
+                        (double)Utils2020.utils.getSliceThickness(reconedSpect) };
+
+                m_volSPECT = VolumeCreator.createSpectVolume(reconedSpect, imagePositionSPECT, spacingSPECT);
+
+                fusionView.updateFusionData(m_volCT, m_volSPECT, null, null, null);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+    }
+}
