@@ -30,7 +30,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 case "NovelQCSPECTContrastQuantitativeActivity":
                     {
-                        NovelGeneralActivity.NovelGeneralActivity novelGA = new NovelQCSPECTContrastQuantitativeActivity();
+                        NovelGeneralActivity novelGA = new NovelQCSPECTContrastQuantitativeActivity();
                         ret = novelGA;
                     }
                     break;

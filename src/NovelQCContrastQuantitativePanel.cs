@@ -2,7 +2,6 @@ using Novel3DImageControllerNS;
 using Novel3DModel;
 using NovelAnnoModule;
 using NovelGeneralActivity;
-using NovelGeneralCreator;
 using NovelImageControllerNS;
 using NovelImageObjectNS;
 using NovelMedical.Curves.Common;

@@ -4,13 +4,10 @@ using NovelGeneralActivity;
 using NovelImageControllerNS;
 using NovelImageObjectNS;
 using NovelProtocolInterface;
-using NovelPATH;
-using NovelQCGeneralControlNS;
 using NovelQCSPECTContrastQuantitativeActivityNS;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using Utils;
 
 namespace NovelQCSPECTContrastQuantitativeActivityNS
 {

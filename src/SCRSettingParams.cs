@@ -1,17 +1,10 @@
 using AlgorithCSWrapper;
 using Dicom;
 using FusionRegister4ACWithROI;
-using Novel3dImageController;
 using NovelAnnoModule;
-using NovelDicomInfo;
-using NovelGeneralCreator;
 using NovelImageControllerNS;
 using NovelImageObjectNS;
 using NovelMedical.Curves;
-using NovelMedical3DModel;
-using NovelPATH;
-using NovelPluginsInterface;
-using NovelQCGeneralControlNS;
 using System.ComponentModel;
 using System.Windows;
 

@@ -7,7 +7,6 @@ using AlgorithCSWrapper;
 using Dicom;
 using DicomFileAPI.NM;
 using NovelGeneralActivity;
-using NovelImageController;
 using NovelImageObjectNS;
 using NovelMedicalPlatformConfigNS;
 using NovelPathHelper;

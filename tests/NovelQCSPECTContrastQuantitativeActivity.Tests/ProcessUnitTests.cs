@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using Dicom;
+using DicomFileAPI;
+using DicomFileAPI.NM;
+using NovelImageObjectNS;
+using NovelQCSPECTContrastQuantitativeActivityNS;
+using Xunit;
+
+namespace NovelQCSPECTContrastQuantitativeActivity.Tests
+{
+    public class ProcessUnitTests
+    {
+        /// <summary>
+        /// A reconstruction of width × height × frames with row spacing 4 and column spacing 2 mm.
+        /// </summary>
+        private static NovelInstance Recon(ushort width, ushort height, int frames, string collimator, string sliceThickness)
+        {
+            DicomFileNMReconTomo file = new DicomFileNMReconTomo();
+            file.Dataset.AddOrUpdate(DicomTag.CollimatorType, collimator);
+            if (sliceThickness != null)
+            {
+                file.Dataset.AddOrUpdate(DicomTag.SliceThickness, sliceThickness);
+            }
+            NovelInstance inst = new NovelInstance { Width = width, Height = height, PixelSpacing = new[] { 4.0, 2.0 }, DcmFileObj = file };
+            for (int i = 0; i < frames; i++)
+            {
+                inst.Frames.Add(new NovelFrame());
+            }
+            return inst;
+        }
+
+        private static SPECTContrastQuantitativeProcessUnit Unit(NovelInstance spect)
+        {
+            SPECTContrastQuantitativeProcessUnit unit = new SPECTContrastQuantitativeProcessUnit();
+            unit.SetInputSpectData(spect);
+            unit.SetInputCTData(new NovelInstance { Width = 512, Height = 512, DcmFileObj = new DicomFile() });
+            unit.ContrastROIFile = "contrast.roi";
+            unit.QuantitativeROIFile = "quantitative.voi";
+            return unit;
+        }
+
+        [Fact]
+        public void PrepareParamForStandardContrast()
+        {
+            SPECTContrastQuantitativeProcessUnit unit = Unit(Recon(128, 64, 3, "PARA", "3.5"));
+            SPECTContrastQuantitativeParam param = new SPECTContrastQuantitativeParam();
+            string parFile = "";
+
+            Assert.True(unit.PrepareParam(ref param, ref parFile, true));
+
+            Assert.Equal(new[] { 128, 64, 3 }, new[] { param.nSPECTXDimSize, param.nSPECTYDimSize, param.nSPECTZSlices });
+            Assert.Equal(new[] { 2.0f, 4.0f, 3.5f }, new[] { param.fSPECTXPixelSize, param.fSPECTYPixelSize, param.fSPECTZPixelSize });
+            Assert.Equal(new[] { 4.8f, 0.33f }, new[] { param.fHotActiveConcentration, param.fBackgroundActiveConcentration });
+            Assert.Equal(new[] { 12, 0, 0 }, new[] { param.nNumBGroundROI, param.nIsMPHIn, param.nAlgorithmSelection });
+            Assert.Equal("contrast.roi", param.strTxtCoordinatesPath);
+            Assert.EndsWith(".par", parFile);
+            Assert.Equal(parFile.Substring(0, parFile.Length - ".par".Length) + "SpectInput.dat", param.strInSPECTBinFilePath);
+        }
+
+        [Fact]
+        public void PrepareParamForMultiPinholeQuantitativeAccuracy()
+        {
+            SPECTContrastQuantitativeProcessUnit unit = Unit(Recon(64, 64, 2, "PINH", null));
+            SPECTContrastQuantitativeParam param = new SPECTContrastQuantitativeParam();
+            string parFile = "";
+
+            Assert.True(unit.IsMPHIn());
+            Assert.True(unit.PrepareParam(ref param, ref parFile, false));
+
+            Assert.Equal(new[] { 6, 1, 1 }, new[] { param.nNumBGroundROI, param.nIsMPHIn, param.nAlgorithmSelection });
+            Assert.Equal("quantitative.voi", param.strTxtCoordinatesPath);
+            Assert.Equal(1.0f, param.fSPECTZPixelSize);
+        }
+
+        [Fact]
+        public void MissingInputsStopPrepareParamAndCalculate()
+        {
+            SPECTContrastQuantitativeParam param = new SPECTContrastQuantitativeParam();
+            string parFile = "";
+            SPECTContrastQuantitativeProcessUnit noCT = new SPECTContrastQuantitativeProcessUnit();
+            noCT.SetInputSpectData(Recon(64, 64, 2, "PARA", "4"));
+            SPECTContrastQuantitativeProcessUnit noSpect = Unit(null);
+
+            Assert.False(noCT.PrepareParam(ref param, ref parFile, true));
+            Assert.False(noCT.Calculate(true));
+            Assert.False(noSpect.PrepareParam(ref param, ref parFile, true));
+            Assert.False(noSpect.IsMPHIn());
+            Assert.Equal("", parFile);
+        }
+
+        [Fact]
+        public void GenerateROIFileWritesOneLinePerROI()
+        {
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            SPECTContrastQuantitativeProcessUnit unit = new SPECTContrastQuantitativeProcessUnit();
+            List<float[]> rois = new List<float[]> { new[] { 12.5f, 30f, 8f, 6.5f }, new[] { 1.23456f, 2f, 3f, 18.5f } };
+            string roiFile = unit.generateROIFile(rois, true);
+            string voiFile = unit.generateROIFile(rois.GetRange(0, 1), false);
+            try
+            {
+                Assert.EndsWith(".roi", roiFile);
+                Assert.EndsWith(".voi", voiFile);
+                Assert.Equal(new[] { "12.5000, 30.0000, 8.0000, 6.5000", "1.2346, 2.0000, 3.0000, 18.5000" }, File.ReadAllLines(roiFile));
+                Assert.Equal(new[] { "12.5000, 30.0000, 8.0000, 6.5000" }, File.ReadAllLines(voiFile));
+            }
+            finally
+            {
+                File.Delete(roiFile);
+                File.Delete(voiFile);
+                CultureInfo.CurrentCulture = saved;
+            }
+        }
+    }
+}
