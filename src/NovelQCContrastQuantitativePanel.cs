@@ -707,6 +707,13 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
 
             if (generalActivity != null)
             {
+                SPECTContrastQuantitativeProcessUnit unit = (Activity as NovelQCSPECTContrastQuantitativeActivity)?.ContrastQuantitativeProcessUnit;
+                if (unit != null)
+                {
+                    // Convert.ToSingle throws if the bound text is not a number.
+                    unit.HotActiveConcentration = Convert.ToSingle(scrSettingParams.HotInjectionActivity);
+                    unit.BackgroundActiveConcentration = Convert.ToSingle(scrSettingParams.BackInjectionActivity);
+                }
                 if (scrSettingParams.CalcContrast)
                 {
                     generalActivity.OnCustomPanelCommand("ReCalcContrast", null);
@@ -714,13 +721,6 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 if ((!scrSettingParams.CalcContrast) && scrSettingParams.CalcQuantitative)
                 {
                     generalActivity.OnCustomPanelCommand("ReCalcQuantitative", null);
-                }
-                SPECTContrastQuantitativeProcessUnit unit = (Activity as NovelQCSPECTContrastQuantitativeActivity)?.ContrastQuantitativeProcessUnit;
-                if (unit != null)
-                {
-                    // Convert.ToSingle throws if the bound text is not a number.
-                    unit.HotActiveConcentration = Convert.ToSingle(scrSettingParams.HotInjectionActivity);
-                    unit.BackgroundActiveConcentration = Convert.ToSingle(scrSettingParams.BackInjectionActivity);
                 }
             }
         }
