@@ -359,11 +359,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             }
 
             NovelImageViewController imageViewController = null;
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
             if (grid4FusionView.Children.Count == 0)
             {
                 return;
             }
+            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
             imageViewController = fusionViewTest.fusionView.m_fusionController as NovelImageViewController;
             if (imageViewController == null)
             {
@@ -1113,11 +1113,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
         private void SelectedVOI(string strRoiName)
         {
             NovelImageViewController fusionController = null;
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
             if (grid4FusionView.Children.Count == 0)
             {
                 return;
             }
+            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
             fusionController = fusionViewTest.fusionView.m_fusionController;
             if (fusionController == null)
             {
