@@ -349,9 +349,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             }
             else
             {
-                pointOffsets.Add(new Point(148.26 * fCorrRateX, 121.29 * fCorrRateY));
-                pointOffsets.Add(new Point(115.7 * fCorrRateX, 119.6 * fCorrRateY));
-                pointOffsets.Add(new Point(106.72 * fCorrRateX, 148.59 * fCorrRateY));
+                // The MPH hot spheres sit where Create2DRois lays its MPH hot ROIs, as SPECT pixel
+                // indices without the 256-grid scaling.
+                pointOffsets.Add(new Point(25.5, 35.5));
+                pointOffsets.Add(new Point(35.5, 25.5));
+                pointOffsets.Add(new Point(45.5, 35.5));
 
                 colors.Add(System.Windows.Media.Colors.DarkRed);
                 colors.Add(System.Windows.Media.Colors.DeepPink);
