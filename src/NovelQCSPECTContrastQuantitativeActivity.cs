@@ -6,6 +6,7 @@ using NovelImageObjectNS;
 using NovelProtocolInterface;
 using NovelQCSPECTContrastQuantitativeActivityNS;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -97,8 +98,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                     if (Inputers.Count > 1)
                     {
                         // Only the first instance of the reconstructed list is used. An empty list
-                        // would throw here.
-                        m_instReconed = (Inputers[1]?.DataSource?.DataBody as List<NovelInstance>)?[0];
+                        // gives null, like a missing one, so the load below is skipped.
+                        m_instReconed = (Inputers[1]?.DataSource?.DataBody as List<NovelInstance>)?.FirstOrDefault();
                     }
 
                     if (Inputers.Count > 2)
