@@ -134,10 +134,12 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             // pixel sizes that it stores in m_scqParam.
             PrepareParam(ref m_scqParam, ref strParFilePath, bContrast);
 
-            // The return value is ignored. If the image cannot be written, the algorithm still
-            // runs on a missing or stale .dat file.
-            SaveInputSpectFile(m_scqParam.strInSPECTBinFilePath,
-                m_instSpect);
+            // If the image cannot be written, the calculation stops before the algorithm runs.
+            if (!SaveInputSpectFile(m_scqParam.strInSPECTBinFilePath,
+                m_instSpect))
+            {
+                return false;
+            }
 
             if (!SPECTContrastQuantitativeParam_InputFile.
                 SaveSCQ_InputFile(strParFilePath, m_scqParam))

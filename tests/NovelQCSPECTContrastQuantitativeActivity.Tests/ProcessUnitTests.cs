@@ -82,12 +82,30 @@ namespace NovelQCSPECTContrastQuantitativeActivity.Tests
             SPECTContrastQuantitativeProcessUnit noCT = new SPECTContrastQuantitativeProcessUnit();
             noCT.SetInputSpectData(Recon(64, 64, 2, "PARA", "4"));
             SPECTContrastQuantitativeProcessUnit noSpect = Unit(null);
+            // Without the projection there is no frame duration, so the image data cannot be
+            // written and the algorithm must not run.
+            SPECTContrastQuantitativeProcessUnit noProjection = Unit(Recon(4, 4, 2, "PARA", "4"));
+            string algorithmFolder = Directory.GetCurrentDirectory() + "\\SystemAlgorithDll\\";
 
             Assert.False(noCT.PrepareParam(ref param, ref parFile, true));
             Assert.False(noCT.Calculate(true));
             Assert.False(noSpect.PrepareParam(ref param, ref parFile, true));
             Assert.False(noSpect.IsMPHIn());
             Assert.Equal("", parFile);
+            try
+            {
+                Assert.False(noProjection.Calculate(true));
+            }
+            finally
+            {
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(algorithmFolder + "x")))
+                {
+                    if (file.StartsWith(algorithmFolder) && file.EndsWith("SpectInput.dat"))
+                    {
+                        File.Delete(file);
+                    }
+                }
+            }
         }
 
         [Fact]
