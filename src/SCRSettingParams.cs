@@ -5,6 +5,7 @@ using NovelAnnoModule;
 using NovelImageControllerNS;
 using NovelImageObjectNS;
 using NovelMedical.Curves;
+using System;
 using System.ComponentModel;
 using System.Windows;
 
@@ -31,9 +32,10 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
         public bool CalcQuantitative { get; set; } = true;
 
         /// <summary>
-        /// Default hot-region injected activity, used until the user edits it.
+        /// Default hot-region injected activity, used until the user edits it. It is written in the
+        /// current culture, in which the panel parses it.
         /// </summary>
-        private string hotInjectionActivity = "4.8";
+        private string hotInjectionActivity = Convert.ToString(4.8);
         public string HotInjectionActivity
         {
             get { return hotInjectionActivity; }
@@ -45,9 +47,10 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
         }
 
         /// <summary>
-        /// Default background injected activity, used until the user edits it.
+        /// Default background injected activity, used until the user edits it, in the current
+        /// culture like the hot one.
         /// </summary>
-        private string backInjectionActivity = "0.33";
+        private string backInjectionActivity = Convert.ToString(0.33);
         public string BackInjectionActivity
         {
             get { return backInjectionActivity; }

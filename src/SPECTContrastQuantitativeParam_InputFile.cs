@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -132,22 +133,21 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                                         sw.Write(param.nSPECTZSlices);
                                         break;
                                     case SCQ_Setting.SCQ_SPECTXPixelSize:
-                                        // Floats are written with nine fixed decimals, so 4.8 is
-                                        // written as 4.800000000. The separator follows the
-                                        // current culture, so a comma locale would write a comma.
-                                        sw.Write(String.Format("{0:F9}", param.fSPECTXPixelSize));
+                                        // Floats are written with nine fixed decimals and a point
+                                        // in every locale, so 4.8 is written as 4.800000000.
+                                        sw.Write(String.Format(CultureInfo.InvariantCulture, "{0:F9}", param.fSPECTXPixelSize));
                                         break;
                                     case SCQ_Setting.SCQ_SPECTYPixelSize:
-                                        sw.Write(String.Format("{0:F9}", param.fSPECTYPixelSize));
+                                        sw.Write(String.Format(CultureInfo.InvariantCulture, "{0:F9}", param.fSPECTYPixelSize));
                                         break;
                                     case SCQ_Setting.SCQ_SPECTZPixelSize:
-                                        sw.Write(String.Format("{0:F9}", param.fSPECTZPixelSize));
+                                        sw.Write(String.Format(CultureInfo.InvariantCulture, "{0:F9}", param.fSPECTZPixelSize));
                                         break;
                                     case SCQ_Setting.SCQ_HotActiveConcentration:
-                                        sw.Write(String.Format("{0:F9}", param.fHotActiveConcentration));
+                                        sw.Write(String.Format(CultureInfo.InvariantCulture, "{0:F9}", param.fHotActiveConcentration));
                                         break;
                                     case SCQ_Setting.SCQ_BackgroundActiveConcentration:
-                                        sw.Write(String.Format("{0:F9}", param.fBackgroundActiveConcentration));
+                                        sw.Write(String.Format(CultureInfo.InvariantCulture, "{0:F9}", param.fBackgroundActiveConcentration));
                                         break;
                                     case SCQ_Setting.SCQ_IsMPHIn:
                                         sw.Write(param.nIsMPHIn);

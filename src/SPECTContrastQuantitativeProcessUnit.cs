@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using AlgorithCSWrapper;
@@ -216,9 +217,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             param.fSPECTYPixelSize = Convert.ToSingle(m_instSpect.PixelSpacing[0]);
             DicomDataset iframe = m_instSpect.DcmFileObj.GetDataset();
             // Falls back to 1.0 mm when SliceThickness is absent, which sets the Z voxel size used
-            // in the scaling of the activity values.
+            // in the scaling of the activity values. DICOM text always uses a decimal point.
             string strSliceThickness = iframe.Get(DicomTag.SliceThickness, "1.0");
-            param.fSPECTZPixelSize = Convert.ToSingle(strSliceThickness);
+            param.fSPECTZPixelSize = Convert.ToSingle(strSliceThickness, CultureInfo.InvariantCulture);
 
             param.fHotActiveConcentration = HotActiveConcentration;
             param.fBackgroundActiveConcentration = BackgroundActiveConcentration;
@@ -486,9 +487,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
         }
 
         /// <summary>
-        /// Writes one line per ROI from its first four values with four decimals, for example
-        /// "12.5000, 30.0000, 8.0000, 6.5000". Each ROI needs at least four elements. Returns null
-        /// on an IO error.
+        /// Writes one line per ROI from its first four values with four decimals and a decimal
+        /// point in every locale, for example "12.5000, 30.0000, 8.0000, 6.5000". Each ROI needs
+        /// at least four elements. Returns null on an IO error.
         /// </summary>
         public string generateROIFile(List<float[]> ROIs, bool bCalcContrast = true)
         {
@@ -504,7 +505,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 {
                     foreach (var roi in ROIs)
                     {
-                        writer.WriteLine(String.Format("{0:F4}, {1:F4}, {2:F4}, {3:F4}",
+                        writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "{0:F4}, {1:F4}, {2:F4}, {3:F4}",
                             roi[0], roi[1], roi[2], roi[3]));
                     }
                 }

@@ -223,20 +223,20 @@ namespace AlgorithCSWrapper
         }
 
         /// <summary>
-        /// Numbers are read in the current culture, as the plug-in writes them.
+        /// Numbers are read with a decimal point, as the plug-in writes them in every locale.
         /// </summary>
         private static bool TryGet(Dictionary<string, string> par, string key, out int value)
         {
             string text;
             value = 0;
-            return par.TryGetValue(key, out text) && int.TryParse(text, NumberStyles.Integer, CultureInfo.CurrentCulture, out value);
+            return par.TryGetValue(key, out text) && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
         }
 
         private static bool TryGet(Dictionary<string, string> par, string key, out float value)
         {
             string text;
             value = 0.0f;
-            return par.TryGetValue(key, out text) && float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value);
+            return par.TryGetValue(key, out text) && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace AlgorithCSWrapper
                 string[] parts = line.Split(new[] { ", " }, StringSplitOptions.None);
                 float[] row = new float[4];
                 if (parts.Length < 4 || Enumerable.Range(0, 4).Any(i =>
-                    !float.TryParse(parts[i], NumberStyles.Float, CultureInfo.CurrentCulture, out row[i])))
+                    !float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out row[i])))
                 {
                     return null;
                 }

@@ -112,7 +112,8 @@ namespace NovelQCSPECTContrastQuantitativeActivity.Tests
         public void GenerateROIFileWritesOneLinePerROI()
         {
             CultureInfo saved = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            // A comma locale still writes decimal points, or the ", " separators would be lost.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             SPECTContrastQuantitativeProcessUnit unit = new SPECTContrastQuantitativeProcessUnit();
             List<float[]> rois = new List<float[]> { new[] { 12.5f, 30f, 8f, 6.5f }, new[] { 1.23456f, 2f, 3f, 18.5f } };
             string roiFile = unit.generateROIFile(rois, true);
