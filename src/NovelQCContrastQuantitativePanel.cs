@@ -381,9 +381,10 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 _BkgROIDiam = 40.0;
             }
-            // The VOIs sit at mid-volume in Z: half the frame count times the spacing past the
-            // SPECT origin. For example, 128 frames at 4 mm put them 256 mm past OriginZ.
-            float OriginZ = Convert.ToSingle(curActivity.ReconedInst.GetFrameCount() * 0.5f * YSpace + fusionViewTest.fusionView.SpectVolume.OriginZ);
+            // The VOIs sit at mid-volume in Z: half the slice count (frames per detector) times
+            // the spacing past the SPECT origin. For example, 128 slices at 4 mm put them 256 mm
+            // past OriginZ.
+            float OriginZ = Convert.ToSingle(curActivity.ReconedInst.GetFrameCount() / curActivity.ReconedInst.nMDetectorModule.listDetectorInfoSQ.Count * 0.5f * YSpace + fusionViewTest.fusionView.SpectVolume.OriginZ);
             // X and Y both use PixelSpacing[1] here to turn the 256-grid position into
             // millimetres.
             float OriginX = Convert.ToSingle(pBkgPoint.X * YSpace + fusionViewTest.fusionView.SpectVolume.OriginX);

@@ -209,9 +209,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             param.nSPECTXDimSize = m_instSpect.Width;
             param.nSPECTYDimSize = m_instSpect.Height;
             // GetFrameCount counts every frame across all detectors. GetImgData writes only frames
-            // per detector, so the slice count matches the data only when there is a single
-            // detector.
-            param.nSPECTZSlices = Convert.ToInt32(m_instSpect.GetFrameCount());
+            // per detector, so the slice count is divided by the detector count in the same way.
+            param.nSPECTZSlices = Convert.ToInt32(m_instSpect.GetFrameCount() / m_instSpect.nMDetectorModule.listDetectorInfoSQ.Count);
 
             param.fSPECTXPixelSize = Convert.ToSingle(m_instSpect.PixelSpacing[1]);
             param.fSPECTYPixelSize = Convert.ToSingle(m_instSpect.PixelSpacing[0]);

@@ -13,9 +13,10 @@ namespace NovelQCSPECTContrastQuantitativeActivity.Tests
     public class ProcessUnitTests
     {
         /// <summary>
-        /// A reconstruction of width × height × frames with row spacing 4 and column spacing 2 mm.
+        /// A reconstruction of width × height × frames (of all detectors) with row spacing 4 and
+        /// column spacing 2 mm.
         /// </summary>
-        private static NovelInstance Recon(ushort width, ushort height, int frames, string collimator, string sliceThickness)
+        private static NovelInstance Recon(ushort width, ushort height, int frames, string collimator, string sliceThickness, int detectors = 1)
         {
             DicomFileNMReconTomo file = new DicomFileNMReconTomo();
             file.Dataset.AddOrUpdate(DicomTag.CollimatorType, collimator);
@@ -27,6 +28,10 @@ namespace NovelQCSPECTContrastQuantitativeActivity.Tests
             for (int i = 0; i < frames; i++)
             {
                 inst.Frames.Add(new NovelFrame());
+            }
+            for (int i = 0; i < detectors; i++)
+            {
+                inst.nMDetectorModule.listDetectorInfoSQ.Add(new NMDetectorItem());
             }
             return inst;
         }
@@ -44,11 +49,22 @@ namespace NovelQCSPECTContrastQuantitativeActivity.Tests
         [Fact]
         public void PrepareParamForStandardContrast()
         {
-            SPECTContrastQuantitativeProcessUnit unit = Unit(Recon(128, 64, 3, "PARA", "3.5"));
+            // Two detectors of 3 frames each: the data file holds 3 slices. The DICOM slice
+            // thickness keeps its decimal point in a comma locale.
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            SPECTContrastQuantitativeProcessUnit unit = Unit(Recon(128, 64, 6, "PARA", "3.5", 2));
             SPECTContrastQuantitativeParam param = new SPECTContrastQuantitativeParam();
             string parFile = "";
 
-            Assert.True(unit.PrepareParam(ref param, ref parFile, true));
+            try
+            {
+                Assert.True(unit.PrepareParam(ref param, ref parFile, true));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
 
             Assert.Equal(new[] { 128, 64, 3 }, new[] { param.nSPECTXDimSize, param.nSPECTYDimSize, param.nSPECTZSlices });
             Assert.Equal(new[] { 2.0f, 4.0f, 3.5f }, new[] { param.fSPECTXPixelSize, param.fSPECTYPixelSize, param.fSPECTZPixelSize });
