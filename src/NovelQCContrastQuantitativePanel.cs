@@ -106,23 +106,23 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
         /// </summary>
         public void UpdatePanel(string updateContent = "")
         {
-            if ("Update_Image" == updateContent)
+            if (ContrastQuantitativeDefine.UpdateImage == updateContent)
             {
                 ShowOrHideItem();
                 UpdateFusionData();
             }
 
-            if ("AddROI" == updateContent)
+            if (ContrastQuantitativeDefine.AddROI == updateContent)
             {
                 AddRois();
             }
 
-            if ("UpdateContrastResults" == updateContent)
+            if (ContrastQuantitativeDefine.UpdateContrastResults == updateContent)
             {
                 UpdateContrastResults();
             }
 
-            if ("UpdateQuantitativeResults" == updateContent)
+            if (ContrastQuantitativeDefine.UpdateQuantitativeResults == updateContent)
             {
                 UpdateQuantitativeResults();
             }
@@ -719,11 +719,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 }
                 if (scrSettingParams.CalcContrast)
                 {
-                    generalActivity.OnCustomPanelCommand("ReCalcContrast", null);
+                    generalActivity.OnCustomPanelCommand(ContrastQuantitativeDefine.ReCalcContrast, null);
                 }
                 if ((!scrSettingParams.CalcContrast) && scrSettingParams.CalcQuantitative)
                 {
-                    generalActivity.OnCustomPanelCommand("ReCalcQuantitative", null);
+                    generalActivity.OnCustomPanelCommand(ContrastQuantitativeDefine.ReCalcQuantitative, null);
                 }
             }
         }
