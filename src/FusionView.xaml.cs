@@ -56,9 +56,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 // PixelSpacing is stored as row then column, so index 1 is the X spacing and index
                 // 0 is the Y spacing. Slice thickness supplies the Z spacing.
                 double[] spacingSPECT = new double[] {
-                        (double)reconedSpect.PixelSpacing[1],
-                        (double)reconedSpect.PixelSpacing[0],
-                        (double)Utils2020.utils.getSliceThickness(reconedSpect) };
+                        reconedSpect.PixelSpacing[1],
+                        reconedSpect.PixelSpacing[0],
+                        Utils2020.utils.getSliceThickness(reconedSpect) };
 
                 m_volSPECT = VolumeCreator.createSpectVolume(reconedSpect, imagePositionSPECT, spacingSPECT);
 

@@ -1,6 +1,5 @@
 namespace NovelQCSPECTContrastQuantitativeActivityNS
 {
-    using NovelGeneralActivity;
     using NovelGeneralCreatorNS;
 
     public class NovelGFCreator : INovelGeneralCreator
@@ -29,10 +28,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             switch (strClassName)
             {
                 case "NovelQCSPECTContrastQuantitativeActivity":
-                    {
-                        NovelGeneralActivity novelGA = new NovelQCSPECTContrastQuantitativeActivity();
-                        ret = novelGA;
-                    }
+                    ret = new NovelQCSPECTContrastQuantitativeActivity();
                     break;
             }
             return ret;

@@ -366,7 +366,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 return;
             }
             FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
-            imageViewController = fusionViewTest.fusionView.m_fusionController as NovelImageViewController;
+            imageViewController = fusionViewTest.fusionView.m_fusionController;
             if (imageViewController == null)
             {
                 return;
@@ -464,7 +464,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             }
             // Index 2 of the fusion controller's image controllers is used as the radioactive
             // image controller, and all 2D ROIs are drawn on it.
-            imageController = (fusionViewTest.fusionView.m_fusionController as NovelImageViewController).GetAllImageController()[2] as NovelImageController; //放射性ImageController
+            imageController = fusionViewTest.fusionView.m_fusionController.GetAllImageController()[2]; //放射性ImageController
             //2. 计算ROI在CT空间中的index或是volume的Origin
             //3. 在融合控件里创建ROI
 
@@ -896,8 +896,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             ROIsDiam.Add(Convert.ToSingle(_BkgROIDiam * 0.5));
             foreach (var item in _HotROIDiam)
             {
-                float r = (float)item;
-                ROIsDiam.Add(r * 0.5f);
+                ROIsDiam.Add((float)item * 0.5f);
             }
 
             int counter = 0;

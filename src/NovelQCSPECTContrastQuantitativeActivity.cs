@@ -160,9 +160,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                     break;
             }
 
-            int nRet = base.DataProcessingStep();
-
-            return nRet;
+            return base.DataProcessingStep();
         }
 
         protected NovelEllipseAnnoObject CreateROI(NovelImageController imageController, Point point, double dDiam, Color color)

@@ -94,7 +94,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
         public void UnLoad()
         {
             Debug.WriteLine("~SPECTContrastQuantitativeProcessUnit Begin");
-            bool bUnLoadAlgorith = AlgorithWrapper.UnloadAlgorith(m_Algorithm);
+            AlgorithWrapper.UnloadAlgorith(m_Algorithm);
             // Unloads the native library after releasing the handle. The instance must not be used
             // for calculation afterwards.
             AlgorithWrapper.UnloadDll();
@@ -421,7 +421,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             int nResLen = nReturnLen / 4;
             float[] fResArr = new float[nResLen];
 
-            Marshal.Copy((System.IntPtr)oResult, fResArr, 0, nResLen);
+            Marshal.Copy(oResult, fResArr, 0, nResLen);
 
             if (IsMPHIn())
             {
@@ -457,7 +457,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             int nResLen = nReturnLen / 4;
             float[] fResArr = new float[nResLen];
 
-            Marshal.Copy((System.IntPtr)oResult, fResArr, 0, nResLen);
+            Marshal.Copy(oResult, fResArr, 0, nResLen);
 
             if (IsMPHIn())
             {
@@ -481,8 +481,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 return false;
             }
-            bool bMPH = MPHDicomDefine.IsMPH(m_instSpect);
-            return bMPH;
+            return MPHDicomDefine.IsMPH(m_instSpect);
         }
 
         /// <summary>
@@ -567,8 +566,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             m_scqResult.contrastQuantitativeResults.contrastResults.listRelativeError.Clear();
             for (int i = 0; i < nLeng; i++)
             {
-                float distr = fResults[nIndex++];
-                m_scqResult.contrastQuantitativeResults.contrastResults.listRelativeError.Add(distr);
+                m_scqResult.contrastQuantitativeResults.contrastResults.listRelativeError.Add(fResults[nIndex++]);
             }
         }
 

@@ -11,9 +11,7 @@ namespace NovelGeneralFactoryNS
         /// </summary>
         public INovelGeneralCreator CreateGFCreator()
         {
-            INovelGeneralCreator novelGFCreator = (INovelGeneralCreator)new NovelQCSPECTContrastQuantitativeActivityNS.NovelGFCreator();
-
-            return novelGFCreator;
+            return new NovelGFCreator();
         }
     }
 }
