@@ -48,11 +48,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 // The SPECT origin comes from the first detector item only, so the detector list
                 // must hold at least one item with three position values, in DICOM text with a
                 // decimal point.
-                string[] tmpImagePositionSPECT = reconedSpect.nMDetectorModule.listDetectorInfoSQ[0].ImagePositionPatient;
+                string[] strImagePositionSPECT = reconedSpect.nMDetectorModule.listDetectorInfoSQ[0].ImagePositionPatient;
                 double[] imagePositionSPECT = new double[] {
-                        Convert.ToDouble(tmpImagePositionSPECT[0], CultureInfo.InvariantCulture),
-                        Convert.ToDouble(tmpImagePositionSPECT[1], CultureInfo.InvariantCulture),
-                        Convert.ToDouble(tmpImagePositionSPECT[2], CultureInfo.InvariantCulture) };
+                        Convert.ToDouble(strImagePositionSPECT[0], CultureInfo.InvariantCulture),
+                        Convert.ToDouble(strImagePositionSPECT[1], CultureInfo.InvariantCulture),
+                        Convert.ToDouble(strImagePositionSPECT[2], CultureInfo.InvariantCulture) };
                 // PixelSpacing is stored as row then column, so index 1 is the X spacing and index
                 // 0 is the Y spacing. Slice thickness supplies the Z spacing.
                 double[] spacingSPECT = new double[] {

@@ -324,9 +324,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 return;
             }
 
-            float YSpace = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[1]);
+            float XSpace = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[1]);
 
-            List<Point> pointOffsets = new List<Point>();
+            List<Point> hotPointOffsets = new List<Point>();
             List<System.Windows.Media.Color> colors = new List<System.Windows.Media.Color>();
             ushort width = curActivity.ReconedInst.Width;
             ushort height = curActivity.ReconedInst.Height;
@@ -337,10 +337,10 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
 
             if (!unit.IsMPHIn())
             {
-                pointOffsets.Add(new Point(148.26 * fCorrRateX, 121.29 * fCorrRateY));
-                pointOffsets.Add(new Point(115.7 * fCorrRateX, 119.6 * fCorrRateY));
-                pointOffsets.Add(new Point(106.72 * fCorrRateX, 148.59 * fCorrRateY));
-                pointOffsets.Add(new Point(130.19 * fCorrRateX, 171.62 * fCorrRateY));
+                hotPointOffsets.Add(new Point(148.26 * fCorrRateX, 121.29 * fCorrRateY));
+                hotPointOffsets.Add(new Point(115.7 * fCorrRateX, 119.6 * fCorrRateY));
+                hotPointOffsets.Add(new Point(106.72 * fCorrRateX, 148.59 * fCorrRateY));
+                hotPointOffsets.Add(new Point(130.19 * fCorrRateX, 171.62 * fCorrRateY));
 
                 colors.Add(System.Windows.Media.Colors.DarkRed);
                 colors.Add(System.Windows.Media.Colors.DeepPink);
@@ -351,9 +351,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 // The MPH hot spheres sit where Create2DRois lays its MPH hot ROIs, as SPECT pixel
                 // indices without the 256-grid scaling.
-                pointOffsets.Add(new Point(25.5, 35.5));
-                pointOffsets.Add(new Point(35.5, 25.5));
-                pointOffsets.Add(new Point(45.5, 35.5));
+                hotPointOffsets.Add(new Point(25.5, 35.5));
+                hotPointOffsets.Add(new Point(35.5, 25.5));
+                hotPointOffsets.Add(new Point(45.5, 35.5));
 
                 colors.Add(System.Windows.Media.Colors.DarkRed);
                 colors.Add(System.Windows.Media.Colors.DeepPink);
@@ -365,8 +365,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 return;
             }
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
-            imageViewController = fusionViewTest.fusionView.m_fusionController;
+            FusionView curFusionView = grid4FusionView.Children[0] as FusionView;
+            imageViewController = curFusionView.fusionView.m_fusionController;
             if (imageViewController == null)
             {
                 return;
@@ -384,11 +384,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             // The VOIs sit at mid-volume in Z: half the slice count (frames per detector) times
             // the spacing past the SPECT origin. For example, 128 slices at 4 mm put them 256 mm
             // past OriginZ.
-            float OriginZ = Convert.ToSingle(curActivity.ReconedInst.GetFrameCount() / curActivity.ReconedInst.nMDetectorModule.listDetectorInfoSQ.Count * 0.5f * YSpace + fusionViewTest.fusionView.SpectVolume.OriginZ);
+            float OriginZ = Convert.ToSingle(curActivity.ReconedInst.GetFrameCount() / curActivity.ReconedInst.nMDetectorModule.listDetectorInfoSQ.Count * 0.5f * XSpace + curFusionView.fusionView.SpectVolume.OriginZ);
             // X and Y both use PixelSpacing[1] here to turn the 256-grid position into
             // millimetres.
-            float OriginX = Convert.ToSingle(pBkgPoint.X * YSpace + fusionViewTest.fusionView.SpectVolume.OriginX);
-            float OriginY = Convert.ToSingle(pBkgPoint.Y * YSpace + fusionViewTest.fusionView.SpectVolume.OriginY);
+            float OriginX = Convert.ToSingle(pBkgPoint.X * XSpace + curFusionView.fusionView.SpectVolume.OriginX);
+            float OriginY = Convert.ToSingle(pBkgPoint.Y * XSpace + curFusionView.fusionView.SpectVolume.OriginY);
 
             // "NULL" is always item 0 and is selected at the end, so the VOI names start at index
             // 1 in the combo box and sit one place ahead of their position in _lstNovel3DVOIs.
@@ -402,8 +402,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 float fR = Convert.ToSingle(diameter * 0.5);
                 string strRoiName = "HotVOI" + hotSphereROINameCounter.ToString();
-                OriginX = Convert.ToSingle(pointOffsets[hotSphereROINameCounter].X * YSpace + fusionViewTest.fusionView.SpectVolume.OriginX);
-                OriginY = Convert.ToSingle(pointOffsets[hotSphereROINameCounter].Y * YSpace + fusionViewTest.fusionView.SpectVolume.OriginY);
+                OriginX = Convert.ToSingle(hotPointOffsets[hotSphereROINameCounter].X * XSpace + curFusionView.fusionView.SpectVolume.OriginX);
+                OriginY = Convert.ToSingle(hotPointOffsets[hotSphereROINameCounter].Y * XSpace + curFusionView.fusionView.SpectVolume.OriginY);
 
                 _lstNovel3DVOIs.Add(Create3DROIs(imageViewController, strRoiName, OriginX, OriginY, OriginZ, fR, colors[hotSphereROINameCounter]));
                 hotSphereROINameCounter++;
@@ -457,14 +457,14 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 return;
             }
 
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
+            FusionView curFusionView = grid4FusionView.Children[0] as FusionView;
             if (grid4FusionView.Children.Count == 0)
             {
                 return;
             }
             // Index 2 of the fusion controller's image controllers is used as the radioactive
             // image controller, and all 2D ROIs are drawn on it.
-            imageController = fusionViewTest.fusionView.m_fusionController.GetAllImageController()[2]; //放射性ImageController
+            imageController = curFusionView.fusionView.m_fusionController.GetAllImageController()[2]; //放射性ImageController
             //2. 计算ROI在CT空间中的index或是volume的Origin
             //3. 在融合控件里创建ROI
 
@@ -486,7 +486,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 // 74.13.
                 float fCorrRateX = width / 256.0f;
                 float fCorrRateY = height / 256.0f;
-                Point[] pointOffsets = new Point[] 
+                Point[] bkgPointOffsets = new Point[] 
                 {
                 new Point(86.17 * fCorrRateX, 171.28 * fCorrRateY), new Point(104.07 * fCorrRateX, 178.25 * fCorrRateY), new Point(144.11 * fCorrRateX, 180.54 * fCorrRateY),
                 new Point(190.01 * fCorrRateX, 157.44 * fCorrRateY), new Point(80.34 * fCorrRateX, 153.28 * fCorrRateY), new Point(98.74 * fCorrRateX, 103.86 * fCorrRateY),
@@ -495,12 +495,12 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             };
 
 
-                float fSpectVolumeOriginX = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginX);
-                float fSpectVolumeOriginY = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginY);
+                float fSpectVolumeOriginX = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginX);
+                float fSpectVolumeOriginY = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginY);
 
-                Novel3DVolumeModel Volumemodel = (fusionViewTest.fusionView.m_fusionController as Novel3DViewController).Volume3DModel;
-                float fOriginX = Convert.ToSingle(Volumemodel.OriginX);
-                float fOriginY = Convert.ToSingle(Volumemodel.OriginY);
+                Novel3DVolumeModel volumeModel = (curFusionView.fusionView.m_fusionController as Novel3DViewController).Volume3DModel;
+                float fOriginX = Convert.ToSingle(volumeModel.OriginX);
+                float fOriginY = Convert.ToSingle(volumeModel.OriginY);
 
                 float fXSpace = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[1]);
                 float fYSpace = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[0]);
@@ -513,7 +513,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                     Point pPoint = new Point(0, 0);
                     if (!unit.IsMPHIn())
                     {
-                        foreach (var point in pointOffsets)
+                        foreach (var point in bkgPointOffsets)
                         {
                             // Converts a SPECT pixel index to fusion pixels: index times spacing
                             // plus the SPECT origin, minus the fusion origin, divided by the
@@ -543,40 +543,40 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
 
                     // Hot positions pair with _HotROIDiam by index, so both lists must have the
                     // same length and order: four for the non-MPH phantom, three for MPH.
-                    List<Point> pointOffsets1 = new List<Point>();
+                    List<Point> hotPointOffsets = new List<Point>();
                     if (!unit.IsMPHIn())
                     {
-                        pointOffsets1.Add(new Point(148.26 * fCorrRateX, 121.29 * fCorrRateY));
-                        pointOffsets1.Add(new Point(115.7 * fCorrRateX, 119.6 * fCorrRateY));
-                        pointOffsets1.Add(new Point(106.72 * fCorrRateX, 148.59 * fCorrRateY));
-                        pointOffsets1.Add(new Point(130.19 * fCorrRateX, 171.62 * fCorrRateY));
+                        hotPointOffsets.Add(new Point(148.26 * fCorrRateX, 121.29 * fCorrRateY));
+                        hotPointOffsets.Add(new Point(115.7 * fCorrRateX, 119.6 * fCorrRateY));
+                        hotPointOffsets.Add(new Point(106.72 * fCorrRateX, 148.59 * fCorrRateY));
+                        hotPointOffsets.Add(new Point(130.19 * fCorrRateX, 171.62 * fCorrRateY));
                     }
                     else
                     {
-                        pointOffsets1.Add(new Point(25.5, 35.5));
-                        pointOffsets1.Add(new Point(35.5, 25.5));
-                        pointOffsets1.Add(new Point(45.5, 35.5));
+                        hotPointOffsets.Add(new Point(25.5, 35.5));
+                        hotPointOffsets.Add(new Point(35.5, 25.5));
+                        hotPointOffsets.Add(new Point(45.5, 35.5));
                     }
 
                     // Cold positions pair with _ColdROIDiam by index: two for the non-MPH phantom,
                     // one for MPH.
-                    List<Point> pointOffsets2 = new List<Point>();
+                    List<Point> coldPointOffsets = new List<Point>();
                     if (!unit.IsMPHIn())
                     {
-                        pointOffsets2.Add(new Point(152.44 * fCorrRateX, 159.79 * fCorrRateY));
-                        pointOffsets2.Add(new Point(156.48 * fCorrRateX, 139.37 * fCorrRateY));
+                        coldPointOffsets.Add(new Point(152.44 * fCorrRateX, 159.79 * fCorrRateY));
+                        coldPointOffsets.Add(new Point(156.48 * fCorrRateX, 139.37 * fCorrRateY));
                     }
                     else
                     {
-                        pointOffsets2.Add(new Point(35.5, 45.5));
+                        coldPointOffsets.Add(new Point(35.5, 45.5));
                     }
                     //热球区域
                     int counter = 0;
                     foreach (var diameter in _HotROIDiam)
                     {
                         double diam = diameter / fMinPixelSpacing;
-                        pPoint.X = (pointOffsets1[counter].X * fXSpace + fSpectVolumeOriginX - fOriginX) / fMinPixelSpacing - diam * 0.5;
-                        pPoint.Y = (pointOffsets1[counter++].Y * fYSpace + fSpectVolumeOriginY - fOriginY) / fMinPixelSpacing - diam * 0.5;
+                        pPoint.X = (hotPointOffsets[counter].X * fXSpace + fSpectVolumeOriginX - fOriginX) / fMinPixelSpacing - diam * 0.5;
+                        pPoint.Y = (hotPointOffsets[counter++].Y * fYSpace + fSpectVolumeOriginY - fOriginY) / fMinPixelSpacing - diam * 0.5;
                         _HotRois.Add(CreateROIs(imageController, pPoint, diam, System.Windows.Media.Colors.Red));
                     }
 
@@ -584,8 +584,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                     foreach (var diameter in _ColdROIDiam)
                     {
                         double diam = diameter / fMinPixelSpacing;
-                        pPoint.X = (pointOffsets2[counter].X * fXSpace + fSpectVolumeOriginX - fOriginX) / fMinPixelSpacing - diam * 0.5;
-                        pPoint.Y = (pointOffsets2[counter++].Y * fYSpace + fSpectVolumeOriginY - fOriginY) / fMinPixelSpacing - diam * 0.5;
+                        pPoint.X = (coldPointOffsets[counter].X * fXSpace + fSpectVolumeOriginX - fOriginX) / fMinPixelSpacing - diam * 0.5;
+                        pPoint.Y = (coldPointOffsets[counter++].Y * fYSpace + fSpectVolumeOriginY - fOriginY) / fMinPixelSpacing - diam * 0.5;
                         _ColdRois.Add(CreateROIs(imageController, pPoint, diam, System.Windows.Media.Colors.Green));
                     }
                     //肺内区域
@@ -740,18 +740,18 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 return;
             }
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
+            FusionView curFusionView = grid4FusionView.Children[0] as FusionView;
 
             if (grid4FusionView.Children.Count == 0)
             {
                 return;
             }
-            if (fusionViewTest.fusionView.SpectVolume == null)
+            if (curFusionView.fusionView.SpectVolume == null)
             {
                 return;
             }
 
-            INovel3DVOIOperator voiOperator = fusionViewTest.fusionView.m_fusionController as INovel3DVOIOperator;
+            INovel3DVOIOperator voiOperator = curFusionView.fusionView.m_fusionController as INovel3DVOIOperator;
             if (voiOperator == null)
             {
                 return;
@@ -761,24 +761,24 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             Novel3DPoint intersection = new Novel3DPoint();
             voiOperator.GetCurrentIntersection(ref intersection);
             float fZSpace = Convert.ToSingle(Utils2020.utils.getSliceThickness(curActivity.ReconedInst));
-            float fz = Convert.ToSingle(intersection.Z - fusionViewTest.fusionView.SpectVolume.OriginZ) / fZSpace; //对应Index
+            float fz = Convert.ToSingle(intersection.Z - curFusionView.fusionView.SpectVolume.OriginZ) / fZSpace; //对应Index
 
             List<float[]> ROIs = new List<float[]>();
 
-            Novel3DVolumeModel Volumemodel = (fusionViewTest.fusionView.m_fusionController as Novel3DViewController).Volume3DModel;
-            float Volumeoriginx = Convert.ToSingle(Volumemodel.OriginX);
-            float Volumeoriginy = Convert.ToSingle(Volumemodel.OriginY);
+            Novel3DVolumeModel volumeModel = (curFusionView.fusionView.m_fusionController as Novel3DViewController).Volume3DModel;
+            float volumeOriginX = Convert.ToSingle(volumeModel.OriginX);
+            float volumeOriginY = Convert.ToSingle(volumeModel.OriginY);
 
-            Novel3DFusionVolumeModel fusionVolume = (fusionViewTest.fusionView.m_fusionController as Novel3DViewController).Volume3DModel as Novel3DFusionVolumeModel;
+            Novel3DFusionVolumeModel fusionVolume = (curFusionView.fusionView.m_fusionController as Novel3DViewController).Volume3DModel as Novel3DFusionVolumeModel;
             float fusionPixel = Convert.ToSingle(fusionVolume.ImageSpacing);
 
             FusionROIIndexInfo indexInfo = new FusionROIIndexInfo();
             indexInfo.fFusionPixel = fusionPixel;
-            indexInfo.fFusionOriginX = Volumeoriginx;
-            indexInfo.fFusionOriginY = Volumeoriginy;
+            indexInfo.fFusionOriginX = volumeOriginX;
+            indexInfo.fFusionOriginY = volumeOriginY;
 
-            indexInfo.fOriginX = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginX);
-            indexInfo.fOriginY = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginY);
+            indexInfo.fOriginX = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginX);
+            indexInfo.fOriginY = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginY);
 
             indexInfo.fPixelX = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[1]);
             indexInfo.fPixelY = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[0]);
@@ -795,9 +795,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 float fCenterY = Convert.ToSingle((rect.TopLeft.Y + rect.BottomRight.Y) * 0.5);
 
                 // X
-                fCenterX = Convert.ToSingle((fCenterX * fusionPixel + Volumeoriginx - fusionViewTest.fusionView.SpectVolume.OriginX) / curActivity.ReconedInst.PixelSpacing[1]);
+                fCenterX = Convert.ToSingle((fCenterX * fusionPixel + volumeOriginX - curFusionView.fusionView.SpectVolume.OriginX) / curActivity.ReconedInst.PixelSpacing[1]);
                 // Y
-                fCenterY = Convert.ToSingle((fCenterY * fusionPixel + Volumeoriginy - fusionViewTest.fusionView.SpectVolume.OriginY) / curActivity.ReconedInst.PixelSpacing[0]);
+                fCenterY = Convert.ToSingle((fCenterY * fusionPixel + volumeOriginY - curFusionView.fusionView.SpectVolume.OriginY) / curActivity.ReconedInst.PixelSpacing[0]);
 
 
                 // The radius comes from the annotation's width, so it is converted from fusion
@@ -875,7 +875,7 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 return;
             }
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
+            FusionView curFusionView = grid4FusionView.Children[0] as FusionView;
 
             NovelQCSPECTContrastQuantitativeActivity curActivity = this.Activity as NovelQCSPECTContrastQuantitativeActivity;
             if (curActivity == null)
@@ -886,9 +886,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             float XSpace = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[1]);
             float YSpace = Convert.ToSingle(curActivity.ReconedInst.PixelSpacing[0]);
             float ZSpace = Convert.ToSingle(Utils2020.utils.getSliceThickness(curActivity.ReconedInst));
-            float SpectVolumeOriginX = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginX);
-            float SpectVolumeOriginY = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginY);
-            float SpectVolumeOriginZ = Convert.ToSingle(fusionViewTest.fusionView.SpectVolume.OriginZ);
+            float SpectVolumeOriginX = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginX);
+            float SpectVolumeOriginY = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginY);
+            float SpectVolumeOriginZ = Convert.ToSingle(curFusionView.fusionView.SpectVolume.OriginZ);
 
             // Radii are listed in the order CreateVOI creates the VOIs: background first, then
             // each hot sphere. So ROIsDiam[counter] belongs to the VOI at the same position.
@@ -1087,25 +1087,25 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
 
         private void ComboBox_VOIChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox combox = sender as ComboBox;
-            if (combox.Items.Count == 0)
+            ComboBox comboBox = sender as ComboBox;
+            if (comboBox.Items.Count == 0)
             {
                 return;
             }
 
             // Index 0 is the "NULL" entry, which is passed on by name like any other VOI.
-            string temp = combox.SelectedValue.ToString();
+            string strRoiName = comboBox.SelectedValue.ToString();
 
-            if (temp == "")
+            if (strRoiName == "")
                 return;
 
             if (System.Threading.Thread.CurrentThread != this.Dispatcher.Thread)
             {
-                this.Dispatcher.BeginInvoke(new ShowVOIDelegate(SelectedVOI), new object[] { temp });
+                this.Dispatcher.BeginInvoke(new ShowVOIDelegate(SelectedVOI), new object[] { strRoiName });
             }
             else
             {
-                SelectedVOI(temp);
+                SelectedVOI(strRoiName);
             }
         }
 
@@ -1119,8 +1119,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             {
                 return;
             }
-            FusionView fusionViewTest = grid4FusionView.Children[0] as FusionView;
-            fusionController = fusionViewTest.fusionView.m_fusionController;
+            FusionView curFusionView = grid4FusionView.Children[0] as FusionView;
+            fusionController = curFusionView.fusionView.m_fusionController;
             if (fusionController == null)
             {
                 return;

@@ -137,8 +137,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                         return -1;
                     break;
                 case 2:
-                    var paras = (this._ActivityDisplayWidget as NovelQCContrastQuantitativePanel);
-                    if (paras.CalcContrast)
+                    var panel = (this._ActivityDisplayWidget as NovelQCContrastQuantitativePanel);
+                    if (panel.CalcContrast)
                     {
                         // true computes contrast and false computes quantification. The results
                         // panel is refreshed only when Calculate succeeds.
@@ -149,8 +149,8 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                     }
                     break;
                 case 3:
-                    paras = (this._ActivityDisplayWidget as NovelQCContrastQuantitativePanel);
-                    if (paras.CalcQuantitative)
+                    panel = (this._ActivityDisplayWidget as NovelQCContrastQuantitativePanel);
+                    if (panel.CalcQuantitative)
                     {
                         if (m_processUnit.Calculate(false))
                         {
@@ -168,11 +168,11 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
             // The second point is offset by dDiam on both axes, so the ellipse is a circle of
             // diameter dDiam with its corner at point. For example, (10,10) and 20 span to
             // (30,30).
-            NovelAnnoObject anno1 = imageController.AnnoController.AddAnnoObject(eAnnoType.eAnnoAnno_Ellipse, new Point[] { point, new Point(point.X + dDiam, point.Y + dDiam) });
-            anno1.AnnoColor = color;
-            anno1.IsLockedAnnoSize = true;
-            anno1.IsSelectedAnno = false;
-            return anno1 as NovelEllipseAnnoObject;
+            NovelAnnoObject annoObject = imageController.AnnoController.AddAnnoObject(eAnnoType.eAnnoAnno_Ellipse, new Point[] { point, new Point(point.X + dDiam, point.Y + dDiam) });
+            annoObject.AnnoColor = color;
+            annoObject.IsLockedAnnoSize = true;
+            annoObject.IsSelectedAnno = false;
+            return annoObject as NovelEllipseAnnoObject;
         }
 
         public override int OnCustomPanelCommand(string strCommandID, object value)

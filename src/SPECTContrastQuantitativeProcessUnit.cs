@@ -214,10 +214,10 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
 
             param.fSPECTXPixelSize = Convert.ToSingle(m_instSpect.PixelSpacing[1]);
             param.fSPECTYPixelSize = Convert.ToSingle(m_instSpect.PixelSpacing[0]);
-            DicomDataset iframe = m_instSpect.DcmFileObj.GetDataset();
+            DicomDataset dataset = m_instSpect.DcmFileObj.GetDataset();
             // Falls back to 1.0 mm when SliceThickness is absent, which sets the Z voxel size used
             // in the scaling of the activity values. DICOM text always uses a decimal point.
-            string strSliceThickness = iframe.Get(DicomTag.SliceThickness, "1.0");
+            string strSliceThickness = dataset.Get(DicomTag.SliceThickness, "1.0");
             param.fSPECTZPixelSize = Convert.ToSingle(strSliceThickness, CultureInfo.InvariantCulture);
 
             param.fHotActiveConcentration = HotActiveConcentration;
@@ -562,9 +562,9 @@ namespace NovelQCSPECTContrastQuantitativeActivityNS
                 fResults[nIndex++];
             // The count arrives as a float and is rounded to an int. The list is cleared first so
             // that values from a previous run do not pile up.
-            int nLeng = Convert.ToInt32(m_scqResult.contrastQuantitativeResults.contrastResults.fLungArrayLength);
+            int nLungArrayLength = Convert.ToInt32(m_scqResult.contrastQuantitativeResults.contrastResults.fLungArrayLength);
             m_scqResult.contrastQuantitativeResults.contrastResults.listRelativeError.Clear();
-            for (int i = 0; i < nLeng; i++)
+            for (int i = 0; i < nLungArrayLength; i++)
             {
                 m_scqResult.contrastQuantitativeResults.contrastResults.listRelativeError.Add(fResults[nIndex++]);
             }
